@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Has no members; attaching it adds no behaviour at all.
+/// </summary>
+public class AudioLibrary : MonoBehaviour {
+
+}

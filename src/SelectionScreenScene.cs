@@ -1,0 +1,64 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+public class SelectionScreenScene : MonoBehaviour
+{
+    public int slotTotal;
+    public Vector3[] slots;
+    public float camOffsetZ;
+
+    public int slotCurrent;
+
+    public GameObject[] slotVisuals;
+    public GameObject[] objectVisuals;
+    public GameObject slotVisual;
+    public GameObject cam;
+
+
+
+    // Start is called before the first frame update
+    void Start()
+    {
+
+    }
+
+    /// <summary>
+    /// Places one model per slot two units apart along x and turns each to face the camera.
+    /// </summary>
+    public void SetupSelection(int slotTot, bool[] unlocked, int startPosition, GameObject[] objectVisuals)
+    {
+        slotTotal = slotTot;
+        slots = new Vector3[slotTotal];
+        slotVisuals = new GameObject[slotTotal];
+
+        for (int i = 0; i < slotTotal; i++)
+        {
+            // Slot i sits at x = 2i; e.g. slot 3 is at x = 6.
+            slots[i] = new Vector3(i * 2, 0, 0);
+
+            //instantiate the character stage models
+            
+            GameObject newObject = Instantiate(objectVisuals[i], slots[i], Quaternion.identity);
+            newObject.transform.RotateAround(newObject.transform.position, new Vector3(0, 1, 0), -180);
+            newObject.transform.RotateAround(newObject.transform.position, new Vector3(1, 0, 0), -90);
+            objectVisuals[i] = newObject;
+        }
+
+
+        // The first move uses a long time so the camera glides to the starting slot.
+        MoveToSlot(startPosition, 10f);
+    }
+
+
+
+
+    public void MoveToSlot(int slot, float time)
+    {
+        slotCurrent = slot;
+        // The camera sits one unit above the slot and camOffsetZ in front of it.
+        cam.GetComponent<MenuCamera>().MoveToPosition(new Vector3(slots[slot].x, slots[slot].y+1, -camOffsetZ), time);
+    }
+
+
+
+}
