@@ -308,8 +308,7 @@ public class ItemDB : MonoBehaviour{
         for(int i=0; i<levels.Length; i++){
             (GetCharacter(i)).currentHealth = levels[i];
         }
-        // Load calls this before LoadCrates, so the backup holds the crate counts from before the
-        // saved ones are applied.
+        // Load calls this after LoadCrates, so the backup holds the saved crate counts.
         CrateBackup();
     }
 

@@ -48,8 +48,8 @@ public class PersistentData : MonoBehaviour{
     }
 
     /// <summary>
-    /// Ammo, health, upgrade and crate arrays are applied in this order; LoadCurrentHealth
-    /// snapshots crates before LoadCrates replaces them.
+    /// Ammo, crate, health and upgrade arrays are applied in this order; LoadCurrentHealth
+    /// snapshots the saved crates that LoadCrates has just applied.
     /// </summary>
     public void Load(){
         if(File.Exists(Application.persistentDataPath + "/playerInfo.dat")){
@@ -64,6 +64,7 @@ public class PersistentData : MonoBehaviour{
             run.enemiesKilled = data.enemiesKilled;
             run.currentMoney = data.currentMoney;
             items.LoadCurrentAmmo(data.currentAmmo);
+            items.LoadCrates(data.cratesOwned);
             items.LoadCurrentHealth(data.currentHealth);
             items.LoadUpgradeLevels(data.upgradeLevels);
             items.LoadCurrentLevels(data.currentLevels);
@@ -71,7 +72,6 @@ public class PersistentData : MonoBehaviour{
             // below treats it as an id.
             run.currentLevel = (data.currentLevels[data.characterSelected]);
 
-            items.LoadCrates(data.cratesOwned);
             run.upgrades.LoadUpgrades();
             run.currentAmmo = items.GetCharacter(data.characterSelected).currentAmmo;
             run.currentHealth = items.GetCharacter(data.characterSelected).currentHealth;

@@ -106,9 +106,9 @@ public class RunManager : MonoBehaviour
     //starts the game
     public void PlayGame()
     {
-        // Unlike Start, these read without a HasKey check, so a missing key yields 0.
-        musicVolume = PlayerPrefs.GetFloat("music");
-        soundVolume = PlayerPrefs.GetFloat("sound");
+        // A missing key keeps the current volume.
+        musicVolume = PlayerPrefs.GetFloat("music", musicVolume);
+        soundVolume = PlayerPrefs.GetFloat("sound", soundVolume);
         AdjustVolume("music", musicVolume);
         AdjustVolume("sound", soundVolume);
 

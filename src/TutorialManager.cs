@@ -131,10 +131,11 @@ public class TutorialManager : MonoBehaviour
             GameObject.Find("Player").GetComponent<SoundScript>().GetSource("footsteps").Pause();
             canvas.GetComponentInChildren<GameUI>().modeButton.interactable = false;
         }
-        // Marks the tutorial as done and saves it before showing the exit panel, so quitting from
-        // there keeps the progress.
+        // Marks the tutorial as done and saves it, with the character screen as the next one,
+        // before showing the exit panel, so quitting from there keeps the progress.
         if(colliderName == "Exit") {
             run.firstPlay = false;
+            run.currentScreen = 2;
             run.SaveRun();
             gamePaused = true;
             Time.timeScale = 0f;
