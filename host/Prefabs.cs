@@ -6,7 +6,7 @@ using static Host.Build;
 
 namespace Host
 {
-    sealed class Prefabs
+    public sealed class Prefabs
     {
         static Prefabs made;
         public static Prefabs Get() => made != null && made.player ? made : made = new Prefabs();

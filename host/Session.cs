@@ -112,6 +112,12 @@ namespace Host
                 GameObject[] found = GameObject.FindGameObjectsWithTag(tag);
                 if (found.Length > 0) o.WriteLine($"  {tag.ToLower()} {found.Length}: {string.Join(" ", found.Select(g => g.name.Replace("(Clone)", "") + P(g.transform.position)))}");
             }
+            foreach (Daylight d in UnityEngine.Object.FindObjectsOfType<Daylight>())
+                o.WriteLine($"  {(d.isNight ? "night" : "day")}: sun {d.sun.intensity:0.##}, ambient {d.ambient.intensity:0.##}");
+            foreach (ArrowEffect a in UnityEngine.Object.FindObjectsOfType<ArrowEffect>())
+                o.WriteLine($"  arrow at {P(a.transform.position)} turned {a.transform.rotation.zAngle:0} degrees");
+            foreach (DogScript d in UnityEngine.Object.FindObjectsOfType<DogScript>())
+                o.WriteLine($"  dog at {P(d.transform.position)}{(d.temporary ? $", {d.expiryCounter:0} s left" : "")}");
             GameObject shelter = GameObject.Find("Shelter");
             if (shelter != null) o.WriteLine($"  shelter at {P(shelter.transform.position)}");
             foreach (Camera c in UnityEngine.Object.FindObjectsOfType<Camera>())

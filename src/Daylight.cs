@@ -87,9 +87,9 @@ public class Daylight : MonoBehaviour
 
         foreach (GameObject currentGameObject in gameObjectsWithSomeTag)
         {
-            if (currentGameObject.GetComponent<EnemyModes>() != null)
+            if (currentGameObject.GetComponent<EnemyScript>() != null)
             {
-                currentGameObject.GetComponent<EnemyModes>().SetNightBehaviour();
+                currentGameObject.GetComponent<EnemyScript>().SetNightBehaviour();
             }
         }
 

@@ -92,9 +92,9 @@ public class EnemyScript : MonoBehaviour
         // manager creates it.
         gameManager = GameObject.Find("GameManager");
         
-        //Setting model varuabes
-        walk = new ActionMode(0.7f, 0, "Walk");
-        rage = new ActionMode(2f, 3f, "Rage");
+        //Setting model varuabes; the speed the spawner added for the day is kept in both modes
+        walk = new ActionMode(0.7f + speed, 0, "Walk");
+        rage = new ActionMode(2f + speed, 3f, "Rage");
         stunned = new ActionMode(0f, 0f, "Stunned");
         currentMode = walk;
         
@@ -199,8 +199,7 @@ public class EnemyScript : MonoBehaviour
 
         if (pauseCooldownCurrent <= 0)
         {
-            // Speed is reset from the mode each moving frame, so the extra speed added at spawn
-            // does not persist past the first move.
+            // Speed is reset from the mode each moving frame; the modes hold the day's extra speed.
             this.speed = currentMode.speed;
             anim.SetInteger("ActivityState", 1); //Walk
             Move();
@@ -496,6 +495,7 @@ public class EnemyScript : MonoBehaviour
 
     public void Die()
     {
+        gameManager.GetComponent<GameManager>().killCount++;
         // Spawner can be null for enemies placed in the scene rather than spawned.
         if (spawner != null)
         {

@@ -76,7 +76,7 @@ namespace UnityEngine
             coroutines.Clear(); awakeQueue.Clear(); builders.Clear(); touching.Clear(); errors.Clear();
             holdAwake = 0; pendingScene = null; activeIndex = -1; activeName = "";
             Time.Reset(); Input.Reset();
-            Screen.orientation = ScreenOrientation.Portrait;
+            Screen.orientation = ScreenOrientation.Unknown;
             RenderSettings.ambientLight = new Color(0.2f, 0.2f, 0.2f, 1f);
         }
 

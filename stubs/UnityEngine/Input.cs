@@ -50,7 +50,7 @@ namespace UnityEngine
 
     public static class Screen
     {
-        /// <summary>Set by the host when the device turns.</summary>
-        public static ScreenOrientation orientation = ScreenOrientation.Portrait;
+        /// <summary>Unknown, as on a desktop, until the host turns the device.</summary>
+        public static ScreenOrientation orientation = ScreenOrientation.Unknown;
     }
 }

@@ -6,6 +6,7 @@ using System.Linq;
 using Host;
 using UnityEngine;
 using Xunit;
+using Object = UnityEngine.Object;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
@@ -47,9 +48,60 @@ namespace Game.Tests
             Do("click Play");
             RunManager run = Run;
             change?.Invoke(run);
+            run.firstPlay = false;
             run.currentScreen = screen;
             run.SaveRun();
             return Restart().Do("click Play");
         }
+    }
+}
+
+namespace Game.Tests
+{
+    /// <summary>Helpers for scene 3, the day, reached as a player reaches it.</summary>
+    static class Town
+    {
+        /// <summary>A first play, Space skips the tutorial, Select starts the day as the given survivor.</summary>
+        public static Play Day(int character = 0, int seed = 7)
+        {
+            var play = new Play(seed: seed).Do("click Play", "key Space");
+            Play.Run.currentMoney = 1000;
+            for (int i = 0; i < character; i++) play.Do("click Right");
+            if (character > 0) play.Do("click Unlock");
+            return play.Do("click Select");
+        }
+
+        public static GameManager Manager => Play.Find<GameManager>("GameManager");
+
+        /// <summary>Takes the start enemies and the obstacles near a point away, for a test of its own.</summary>
+        public static void Clear(Vector3 around, float radius = 6)
+        {
+            foreach (GameObject e in GameObject.FindGameObjectsWithTag("Enemy"))
+            {
+                Manager.enemySpawner.EnemyKilled(e);
+                Object.Destroy(e);
+            }
+            foreach (Collider c in Physics.OverlapSphere(around, radius))
+                if (c.CompareTag("Obstacle") || c.CompareTag("Loot")) Object.Destroy(c.gameObject);
+            Engine.Step();
+        }
+
+        /// <summary>An enemy where the spawner would put one, holding the spawner and the GameManager.</summary>
+        public static EnemyScript Enemy(Vector3 position, int type = 0)
+        {
+            EnemySpawner spawner = Manager.enemySpawner;
+            GameObject e = Object.Instantiate(spawner.enemyTypes[type], position, Quaternion.identity);
+            e.GetComponent<EnemyScript>().spawner = spawner;
+            e.GetComponent<EnemyScript>().gameManager = spawner.gameObject;
+            spawner.activeEnemies.Add(e);
+            spawner.activeEnemiesCurrent++;
+            return e.GetComponent<EnemyScript>();
+        }
+
+        public static void Put(GameObject o, Vector3 position) => o.transform.position = position;
+
+        public static void Face(Vector3 direction) => Play.Player.GetComponent<PlayerMovement>().currentDir = direction;
+
+        public static GameObject Spawn(GameObject prefab, Vector3 position) => Object.Instantiate(prefab, position, Quaternion.identity);
     }
 }
