@@ -76,11 +76,15 @@ namespace Game.Tests
         /// <summary>Takes the start enemies and the obstacles near a point away, for a test of its own.</summary>
         public static void Clear(Vector3 around, float radius = 6)
         {
-            foreach (GameObject e in GameObject.FindGameObjectsWithTag("Enemy"))
+            EnemySpawner spawner = Manager.enemySpawner;
+            // An enemy that starts inside scenery is replaced by a new one, so this takes a few frames.
+            for (int i = 0; i < 20 && GameObject.FindGameObjectsWithTag("Enemy").Length > 0; i++)
             {
-                Manager.enemySpawner.EnemyKilled(e);
-                Object.Destroy(e);
+                foreach (GameObject e in GameObject.FindGameObjectsWithTag("Enemy")) Object.Destroy(e);
+                Engine.Step();
             }
+            spawner.activeEnemies.Clear();
+            spawner.activeEnemiesCurrent = 0;
             foreach (Collider c in Physics.OverlapSphere(around, radius))
                 if (c.CompareTag("Obstacle") || c.CompareTag("Loot")) Object.Destroy(c.gameObject);
             Engine.Step();
