@@ -145,7 +145,8 @@ public class SelectionScreenManager : MonoBehaviour
             if (levelCurrent[slotCurrent] < levelMax[slotCurrent])
             {
                 
-                if (0 <= money)
+                // Only when the money left after the (negative) cost stays at or above zero.
+                if (0 <= money + costToUse[slotCurrent])
                 {
                     ItemDB.Upgrade item = items.GetUpgrade(run.characterSelected, slot);
 
@@ -205,7 +206,7 @@ public class SelectionScreenManager : MonoBehaviour
     {
         slotCurrent = sceneManager.slotCurrent;
 
-        if (0 <= money)
+        if (0 <= money + costToUnlock[slotCurrent])
         {
             unlockedStatus[slotCurrent] = true;
 

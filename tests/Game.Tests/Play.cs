@@ -64,8 +64,9 @@ namespace Game.Tests
         /// <summary>A first play, Space skips the tutorial, Select starts the day as the given survivor.</summary>
         public static Play Day(int character = 0, int seed = 7)
         {
-            var play = new Play(seed: seed).Do("click Play", "key Space");
+            var play = new Play(seed: seed).Do("click Play");
             Play.Run.currentMoney = 1000;
+            play.Do("key Space");
             for (int i = 0; i < character; i++) play.Do("click Right");
             if (character > 0) play.Do("click Unlock");
             return play.Do("click Select");
