@@ -121,7 +121,7 @@ namespace Host
             GameObject shelter = GameObject.Find("Shelter");
             if (shelter != null) o.WriteLine($"  shelter at {P(shelter.transform.position)}");
             foreach (Camera c in UnityEngine.Object.FindObjectsOfType<Camera>())
-                if (c.enabled) o.WriteLine($"  camera {c.name} at {P(c.transform.position)} z {c.transform.position.z:0.#}, field of view {c.fieldOfView:0.#}");
+                if (c.enabled) o.WriteLine($"  camera {c.name} at {P(c.transform.position)} z {c.transform.position.z:0.#}, field of view {c.fieldOfView:0.#}, turned {c.transform.rotation.zAngle:0} degrees");
             if (scene.name == "movie")
                 o.WriteLine("  groups active: " + string.Join(" ", Extras.groups.Where(g => g.activeSelf).Select(g => g.name))
                     + " " + string.Join(" ", UnityEngine.Object.FindObjectsOfType<MovieCharacter>().Select(m => m.name)));

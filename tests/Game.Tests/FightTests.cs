@@ -122,6 +122,23 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AWanderingEnemyStopsAtAWall()
+        {
+            var play = Town.Day();
+            Town.Clear(Spawn);
+            Vector3[] sides = { Vector3.left, Vector3.up, Vector3.right, Vector3.down };
+            var (wall, side) = GameObject.FindGameObjectsWithTag("Wall").SelectMany(w => sides.Select(d => (w, d)))
+                .First(c => Physics.OverlapBox(c.w.transform.position + c.d * 3.1f, new Vector3(1, 1, 1)).Length == 0);
+            EnemyScript enemy = Town.Enemy(wall.transform.position + side * 3.1f);
+            enemy.dirChangeTimer = 10;
+            play.Do("wait 0.1");
+            enemy.currentDir = -side;
+            play.Do("wait 3");
+            Assert.False(enemy.GetComponent<Collider>().bounds.Intersects(wall.GetComponent<Collider>().bounds));
+            Assert.True(enemy.pauseCooldownCurrent > 0);
+        }
+
+        [Fact]
         public void TheDayCountsDownWarnsAndNightChangesTheTown()
         {
             var play = Town.Day();
