@@ -12,7 +12,6 @@ namespace UnityEngine
         public Collider collider;
         public Vector3 point;
         public float distance;
-        public Transform transform => collider.transform;
     }
 
     public abstract class Collider : Component
@@ -49,7 +48,6 @@ namespace UnityEngine
     {
         public float mass = 1f;
         public bool useGravity = true;
-        public bool isKinematic;
         public float maxAngularVelocity = 7f;
         public Vector3 velocity;
         public Vector3 angularVelocity;

@@ -99,14 +99,12 @@ namespace UnityEngine
         public Material(Shader shader) { this.shader = shader; name = shader.name; }
         public Material(Material source) : this(source.shader) { color = source.color; foreach (var kv in source.floats) floats[kv.Key] = kv.Value; name = source.name; }
         public void SetFloat(int nameID, float value) => floats[nameID] = value;
-        public void SetFloat(string name, float value) => SetFloat(Shader.PropertyToID(name), value);
         public float GetFloat(int nameID) => floats.TryGetValue(nameID, out float v) ? v : 0f;
         public float GetFloat(string name) => GetFloat(Shader.PropertyToID(name));
     }
 
     public class Renderer : Component
     {
-        public bool enabled = true;
         public Material sharedMaterial;
         Material instance;
         /// <summary>This renderer's own copy of its shared material, made on first use, as Unity does.</summary>

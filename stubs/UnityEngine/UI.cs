@@ -56,7 +56,6 @@ namespace UnityEngine.UI
     public class Text : MonoBehaviour
     {
         public string text = "";
-        public Color color = Color.black;
     }
 
     public class Image : MonoBehaviour
