@@ -59,7 +59,11 @@ namespace Host
                         Screen.orientation = a[1] == "landscape" ? ScreenOrientation.LandscapeLeft : a[1] == "portrait" ? ScreenOrientation.Portrait : throw new FormatException();
                         Engine.Step();
                         break;
-                    case "load": SceneManager.LoadScene(a[1]); Engine.Step(); break;
+                    case "load":
+                        if (!Engine.HasScene(a[1])) { o.WriteLine("no scene named " + a[1]); break; }
+                        SceneManager.LoadScene(a[1]);
+                        Engine.Step();
+                        break;
                     case "show": Show(o); break;
                     default: o.WriteLine("unknown command: " + line + "\n" + Help); break;
                 }

@@ -62,6 +62,7 @@ namespace UnityEngine
 
         public static void RegisterScene(int buildIndex, Action builder) { builders[buildIndex] = builder; }
         public static void RegisterScene(string name, Action builder) { builders[name] = builder; }
+        public static bool HasScene(object scene) => builders.ContainsKey(scene);
 
         public static GameObject Prefab(GameObject go) { go.prefab = true; return go; }
 
