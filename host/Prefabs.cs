@@ -34,8 +34,8 @@ namespace Host
             largeObstacles = new[] { P(Solid("Bus", "Obstacle", new Vector3(3, 6, 2))) };
             exit = Exit();
             filler = P(Obj("Block", null));
-            smallText = Text("SmallText");
-            largeText = Text("LargeText");
+            smallText = Text("SmallText", new Vector2(0, 200));
+            largeText = Text("LargeText", new Vector2(0, 200));
             number = P(UI("Number", null));
             var n = number.AddComponent<FloatingNumber>();
             n.speed = 300;
@@ -46,9 +46,10 @@ namespace Host
 
         static GameObject P(GameObject go) => Engine.Prefab(go);
 
-        static GameObject Text(string name)
+        /// <summary>A floating text prefab: FloatingText showing its message in its own Text.</summary>
+        internal static GameObject Text(string name, Vector2 position)
         {
-            GameObject go = P(UI(name, null, new Vector2(0, 200)));
+            GameObject go = P(UI(name, null, position));
             go.AddComponent<FloatingText>().label = go.AddComponent<UnityEngine.UI.Text>();
             return go;
         }

@@ -27,8 +27,7 @@ namespace Host
             var manager = Add<GameManager>(go);
             var tutorial = Add<TutorialManager>(go);
             var daylight = Add<Daylight>(go);
-            GameObject panel = Engine.Prefab(UI("TutorialPanel", null, new Vector2(0, 100)));
-            panel.AddComponent<FloatingText>().label = panel.AddComponent<Text>();
+            GameObject panel = Prefabs.Text("TutorialPanel", new Vector2(0, 100));
             Button("Next", panel.transform, null).onClick.AddPersistentListener(manager, nameof(GameManager.PauseGame), false);
             GameUI ui = Day.Canvas(out GameObject canvas, panel, p);
             Day.Dialogs(ui, manager);

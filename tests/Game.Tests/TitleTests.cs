@@ -1,7 +1,6 @@
 using System.IO;
 using System.Linq;
 using UnityEngine;
-using UnityEngine.PostProcessing;
 using Xunit;
 using Object = UnityEngine.Object;
 
