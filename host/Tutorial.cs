@@ -1,7 +1,6 @@
 // Scene 1, the tutorial: a short walled course with the tutorial's triggers, the still zombie
 // behind which a barrier stands, a crate, the shelter at the end and the tutorial's panels.
 using UnityEngine;
-using UnityEngine.UI;
 using static Host.Build;
 
 namespace Host
