@@ -219,6 +219,7 @@ public class GameManager : MonoBehaviour
         PauseGame(false);
         run.LevelFinished(killCount, playerHealth, playerMoney, playerAmmo);
         run.currentScreen = 4;
+        run.SaveRun();
         SceneManager.LoadScene(4);
     }
 
@@ -233,7 +234,7 @@ public class GameManager : MonoBehaviour
         ui.HideDeathDialog();
 
         // Retry guarantees at least the character's starting ammo; a higher start amount is kept.
-        if (playerAmmo < run.items.GetCharacter(run.characterSelected).ammoStart)
+        if (ammoAtStart < run.items.GetCharacter(run.characterSelected).ammoStart)
         {
             ammoAtStart = run.items.GetCharacter(run.characterSelected).ammoStart;
         }

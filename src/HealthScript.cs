@@ -38,6 +38,7 @@ public class HealthScript : MonoBehaviour
     {
         // Health is held in the range 0 to healthMax. A negative damage amount heals, up to the
         // max.
+        float healthBefore = healthCurrent;
         healthCurrent = Mathf.Clamp(healthCurrent - damageAmount, 0, healthMax);
 
         Explosion();
@@ -91,7 +92,8 @@ public class HealthScript : MonoBehaviour
             GetComponent<EnemyScript>().Enrage(true);
         }
 
-        if (healthCurrent <= 0f)
+        // Only the hit that takes health to 0 kills; a second hit in the same frame does not.
+        if (healthCurrent <= 0f && healthBefore > 0f)
         {
             Death();
         }

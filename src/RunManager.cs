@@ -96,6 +96,8 @@ public class RunManager : MonoBehaviour
         currentScreen = 2;
         currentAmmo = ammo;
         currentHealth = health;
+        items.GetCharacter(characterSelected).currentAmmo = currentAmmo;
+        items.GetCharacter(characterSelected).currentHealth = currentHealth;
         items.ResetCrates();
 
         SaveRun();
@@ -194,6 +196,8 @@ public class RunManager : MonoBehaviour
             currentAmmo = items.GetCharacter(characterSelected).currentAmmo;
             currentHealth = items.GetCharacter(characterSelected).currentHealth;
         }
+        items.GetCharacter(characterSelected).currentAmmo = currentAmmo;
+        items.GetCharacter(characterSelected).currentHealth = currentHealth;
 
         items.CrateBackup();
         SaveRun();

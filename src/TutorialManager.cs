@@ -31,8 +31,9 @@ public class TutorialManager : MonoBehaviour
     }
 
     void Update() {
-        // Space skips the tutorial and loads scene 2.
+        // Space skips the tutorial, marks it done and loads scene 2.
         if(Input.GetKey(KeyCode.Space)) {
+            run.firstPlay = false;
             SceneManager.LoadScene(2);
             run.currentScreen = 2;
         }

@@ -47,7 +47,7 @@ namespace Game.Tests
         [Fact]
         public void TheDayStartsWithTheCharacterTheCameraTheHudAndEnemies()
         {
-            Town.Day(character: 1).Do("wait 0.1");
+            var play = Town.Day(character: 1).Do("wait 0.1");
             GameObject player = Play.Player;
             Assert.True(Vector3.Distance(player.transform.position, Spawn) < 0.5f);
             var modes = player.GetComponent<PlayerModes>();
@@ -62,6 +62,9 @@ namespace Game.Tests
             Assert.NotEmpty(GameObject.FindGameObjectsWithTag("Enemy"));
             Camera cam = Object.FindObjectsOfType<Camera>().Single();
             Assert.Equal(player.transform.position.x, cam.transform.position.x, 3);
+            // A restart during the new character's first day resumes with its starting values.
+            play.Restart().Do("click Play");
+            Assert.Equal((3, 15, 8f), (Play.Scene, Play.Run.currentAmmo, Play.Run.currentHealth));
         }
 
         [Fact]
@@ -146,16 +149,16 @@ namespace Game.Tests
         {
             var play = Town.Day();
             GameManager manager = Town.Manager;
+            // The Space skip in Town.Day marked the tutorial done, so a restart keeps the run.
             manager.killCount = 2;
-            Play.Run.firstPlay = false;
             play.Do("click Mode");
             manager.CallExit();
             play.Do("click Enter");
             Assert.Equal(4, Play.Scene);
             RunManager run = Play.Run;
             Assert.Equal((1, 2, 20, 10f), (run.currentLevel, run.enemiesKilled, run.currentAmmo, run.currentHealth));
-            var again = play.Restart().Do("click Play");
-            Assert.Equal((1, 2), (Play.Run.currentLevel, Play.Run.enemiesKilled));
+            play.Restart().Do("click Play");
+            Assert.Equal((4, 1, 2), (Play.Scene, Play.Run.currentLevel, Play.Run.enemiesKilled));
         }
 
         [Fact]
@@ -176,13 +179,16 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ARetryAfterARestartKeepsTheSavedCrates()
+        public void ARetryAfterARestartKeepsTheSavedCratesAndAHigherStartAmmoAndSavesItsValues()
         {
-            new Play().SavedOn(3, run => { run.items.lootIndex[2].lootAmount = 2; run.items.GetCharacter(0).currentHealth = 10; });
+            var play = new Play().SavedOn(3, run => { run.items.lootIndex[2].lootAmount = 2; run.items.GetCharacter(0).currentHealth = 6; run.items.GetCharacter(0).currentAmmo = 23; });
+            Play.Player.GetComponent<GunScript>().UpdateAmmo(-4);
             Play.Player.GetComponent<HealthScript>().ApplyDamage(10);
             Town.Manager.DeathContinue();
             Engine.Step();
-            Assert.Equal(2, Play.Run.items.GetCratesOwned());
+            Assert.Equal((2, 23, 10f), (Play.Run.items.GetCratesOwned(), Play.Run.currentAmmo, Play.Run.currentHealth));
+            play.Restart().Do("click Play");
+            Assert.Equal((2, 23, 10f), (Play.Scene, Play.Run.currentAmmo, Play.Run.currentHealth));
         }
 
         [Fact]

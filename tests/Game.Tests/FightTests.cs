@@ -18,7 +18,8 @@ namespace Game.Tests
         {
             var play = Town.Day();
             Town.Clear(Spawn);
-            EnemyScript enemy = Town.Enemy(Ahead(4));
+            Vector3 clear = Ahead(4);
+            EnemyScript enemy = Town.Enemy(clear);
             play.Do("wait 0.5");
             Assert.Equal("20", Play.Text("Ammo"));
             play.Do("click Mode", "wait 0.1");
@@ -28,6 +29,13 @@ namespace Game.Tests
             Assert.True(enemy == null);
             Assert.Equal(1, Town.Manager.killCount);
             Assert.Equal(0, Town.Manager.enemySpawner.activeEnemiesCurrent);
+            // Two lethal hits in one frame, as two pellets give, count one kill.
+            HealthScript health = Town.Enemy(clear).GetComponent<HealthScript>();
+            play.Do("click Mode", "wait 0.1");
+            health.ApplyDamage(100);
+            health.ApplyDamage(100);
+            play.Do("wait 0.1");
+            Assert.Equal((2, 0), (Town.Manager.killCount, Town.Manager.enemySpawner.activeEnemiesCurrent));
         }
 
         [Fact]
