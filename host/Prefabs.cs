@@ -131,7 +131,7 @@ namespace Host
         {
             GameObject go = P(Obj("Player", null));
             go.tag = "Player";
-            Box(go, Vector3.one);
+            Box(go, new Vector3(0.8f, 0.8f, 1));
             go.AddComponent<Rigidbody>().useGravity = false;
             string[] names = { "Noel", "Patch", "Barrel", "Octane" };
             var setup = go.AddComponent<PlayerSetup>();

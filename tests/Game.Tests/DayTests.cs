@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using Host;
 using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
@@ -82,7 +83,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ThePlayerBouncesOffWallsAndTouchingTheShelterOpensItsDialog()
+        public void ThePlayerBouncesOffWallsPassesOneUnitLanesAndTouchingTheShelterOpensItsDialog()
         {
             var play = Town.Day();
             Town.Clear(Spawn);
@@ -91,6 +92,13 @@ namespace Game.Tests
             Town.Face(Vector3.left);
             play.Do("wait 2");
             Assert.Equal(Vector3.right, player.GetComponent<PlayerMovement>().currentDir);
+            // A lane one unit wide, as a bus leaves beside a wall, lets the player through.
+            Town.Spawn(Prefabs.Get().obstacles[0], new Vector3(6, 9, 0));
+            Town.Spawn(Prefabs.Get().obstacles[0], new Vector3(8, 9, 0));
+            Town.Put(player, new Vector3(7, 6, 0));
+            Town.Face(Vector3.up);
+            play.Do("wait 1.5");
+            Assert.True(player.transform.position.y > 8.5f && player.GetComponent<PlayerMovement>().currentDir == Vector3.up);
 
             Vector3 shelter = GameObject.Find("Shelter").transform.position;
             Vector3 toSector = new Vector3(Mathf.Floor(shelter.x / 16) * 16 + 7.5f, Mathf.Floor(shelter.y / 16) * 16 + 7.5f) - shelter;
