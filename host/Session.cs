@@ -105,6 +105,9 @@ namespace Host
             foreach (Text t in UnityEngine.Object.FindObjectsOfType<Text>()) if (t.text.Trim() != "") o.WriteLine($"  text {t.name}: {t.text}");
             foreach (Button b in UnityEngine.Object.FindObjectsOfType<Button>()) o.WriteLine($"  button {b.name}{(b.interactable ? "" : " (not interactable)")}");
             foreach (Slider s in UnityEngine.Object.FindObjectsOfType<Slider>()) o.WriteLine($"  slider {s.name}: {s.value.ToString("0.##", CultureInfo.InvariantCulture)}");
+            var volumes = UnityEngine.Object.FindObjectsOfType<SoundScript>().SelectMany(s => s.sourceTags.Select((t, i) => (t, v: s.audioSources[i].volume)))
+                .GroupBy(s => s.t).Select(g => g.Key + " " + g.First().v.ToString("0.##", CultureInfo.InvariantCulture)).ToList();
+            if (volumes.Count > 0) o.WriteLine("  volume: " + string.Join(", ", volumes));
             GameObject player = GameObject.Find("Player");
             if (player != null && player.GetComponent<PlayerModes>() is PlayerModes modes)
             {
@@ -128,7 +131,8 @@ namespace Host
                 if (c.enabled) o.WriteLine($"  camera {c.name} at {P(c.transform.position)} z {c.transform.position.z:0.#}, field of view {c.fieldOfView:0.#}, turned {c.transform.rotation.zAngle:0} degrees");
             if (scene.name == "movie")
                 o.WriteLine("  groups active: " + string.Join(" ", Extras.groups.Where(g => g.activeSelf).Select(g => g.name))
-                    + " " + string.Join(" ", UnityEngine.Object.FindObjectsOfType<MovieCharacter>().Select(m => m.name)));
+                    + " " + string.Join(" ", UnityEngine.Object.FindObjectsOfType<MovieCharacter>().Select(m => m.name))
+                    + "\n  zombies: " + string.Join(" ", UnityEngine.Object.FindObjectsOfType<MovieZombie>().Select(z => z.name + P(z.transform.position))));
             GameObject wheel = GameObject.Find("Wheel");
             if (wheel != null)
             {

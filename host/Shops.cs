@@ -45,7 +45,7 @@ namespace Host
             ui.selectBtn = Button("Select", c, ui.MakeSelection);
             Button("Left", c, ui.SelectionToLeft);
             Button("Right", c, ui.SelectionToRight);
-            Button("CheckOut", c, manager.CheckOut);
+            foreach (GameObject panel in new[] { ui.lootSelection, ui.upgradeSelection }) Button("CheckOut", panel.transform, manager.CheckOut);
 
             manager.sceneManager = scene; manager.ui = ui; manager.canvas = canvas;
             touch.ui = ui;

@@ -37,7 +37,7 @@ namespace Host
         static GameObject Layout(string name, Transform canvas, RunManager run)
         {
             GameObject layout = UI(name, canvas);
-            Label("Title", layout.transform, "Zombie Town");
+            Label(name, layout.transform, "Zombie Town");
             Button("Play", layout.transform, run.PlayGame);
             Button("Reset", layout.transform, run.storage.Reset);
             return layout;
@@ -122,8 +122,9 @@ namespace Host
         {
             GameObject bullet = Engine.Prefab(Obj(name + "Bullet", null));
             var script = bullet.AddComponent<BulletScript>();
-            script.missileType = BulletScript.MissileType.Range;
+            script.missileType = BulletScript.MissileType.Expire;
             script.projectileSpeed = 12;
+            script.timeToExpire = shootRange / script.projectileSpeed;
             script.impactDamage = 1;
             Box(bullet, new Vector3(0.3f, 0.3f, 0.3f), true);
             bullet.AddComponent<Rigidbody>().useGravity = false;

@@ -69,16 +69,21 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void BulletsStopAtObstacles()
+        public void BulletsStopAtObstaclesAndAMissedShotEndsAtItsRange()
         {
             var play = Town.Day();
             Town.Clear(Spawn);
             GameObject rock = Town.Spawn(Prefabs.Get().obstacles[0], new Vector3(7, 8, 0));
             var bullet = Town.Spawn(Play.Run.items.GetWeapon(0).bulletObject, new Vector3(7, 6, 0)).GetComponent<BulletScript>();
             bullet.SetUpProjectile(Vector3.up, 0);
+            // A missed shot ends at the weapon's range, walls or not.
+            var missed = Town.Spawn(Play.Run.items.GetWeapon(0).bulletObject, new Vector3(7, 6, 0)).GetComponent<BulletScript>();
+            missed.SetUpProjectile(Vector3.down, 0);
             play.Do("wait 0.5");
             Assert.True(bullet == null);
             Assert.True(rock != null);
+            play.Do("wait 0.2");
+            Assert.True(missed == null);
         }
 
         [Fact]

@@ -17,6 +17,7 @@ namespace Game.Tests
             Play.Run.currentMoney = 100;
             play.Do("key Space");
             Assert.Equal(("Noel", "Day 0"), (Name, Play.Text("Level")));
+            Assert.False(Active("CheckOut"));
             play.Do("click Left");
             Assert.Equal("Octane", Name);
             play.Do("swipe 400 100 100 100");
