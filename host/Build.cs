@@ -34,11 +34,15 @@ namespace Host
             return box;
         }
 
-        /// <summary>A solid piece of scenery with a box and a tag, blank art.</summary>
+        /// <summary>The first user layer: the scenery that the movers' wall rays see.</summary>
+        public const int WallLayer = 8;
+
+        /// <summary>A solid piece of scenery with a box and a tag on the wall layer, blank art.</summary>
         public static GameObject Solid(string name, string tag, Vector3 size, Vector3 position = default, Transform parent = null)
         {
             GameObject go = Obj(name, position, parent);
             go.tag = tag;
+            go.layer = WallLayer;
             Box(go, size);
             return go;
         }

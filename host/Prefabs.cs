@@ -108,7 +108,7 @@ namespace Host
             var e = go.AddComponent<EnemyScript>();
             e.nightSpeedIncrease = 1.5f; e.rageCooldownMax = 5; e.zombieRageCooldownMax = 3;
             e.dirChangeTimeMin = 1; e.dirChangeTimeMax = 3; e.pauseMin = 0.5f; e.pauseMax = 1.5f; e.pauseProbability = 0.6f;
-            e.explosionPrefab = explosion; e.arrowPref = compass; e.arrowProb = 0.1f; e.anim = anim;
+            e.layerWall = 1 << WallLayer; e.explosionPrefab = explosion; e.arrowPref = compass; e.arrowProb = 0.1f; e.anim = anim;
             e.aggroSounds = new[] { "growl1", "growl2" }; e.idleSounds = new[] { "groan1", "groan2" };
             var a = go.AddComponent<EnemyAttack>();
             a.attackDamage = 1; a.attackCooldownMax = 1.5f; a.attackRange = 1; a.anim = anim;
@@ -142,13 +142,14 @@ namespace Host
             go.AddComponent<PlayerControls>().toggleChargeThresh = 1.5f;
             var looting = go.AddComponent<PlayerLooting>();
             looting.dogPref = dog; looting.arrowPref = arrow;
-            go.AddComponent<PlayerMovement>().isPlayer = true;
+            var movement = go.AddComponent<PlayerMovement>();
+            movement.isPlayer = true; movement.layerWall = 1 << WallLayer;
             var modes = go.AddComponent<PlayerModes>();
             modes.particles = Obj("Ring", go.transform, typeof(ParticleSystem)).GetComponent<ParticleSystem>();
             modes.effectColors = new[] { new Color(0.2f, 0.4f, 1f), new Color(1f, 0.3f, 0.2f) };
             modes.anim = setup.charVisuals[0].GetComponent<Animator>();
             var gun = go.AddComponent<GunScript>();
-            gun.playerObject = go; gun.layerTargets = 1;
+            gun.playerObject = go; gun.layerTargets = 1 | 1 << WallLayer;
             gun.gunPoints = System.Array.ConvertAll(names, n => Obj("GunPoint" + n, new Vector3(0.3f, 0.3f, 0), go.transform).transform);
             gun.muzzle = Light("Muzzle", go.transform, 5, new Vector3(0, 0.6f, 0));
             gun.muzzle.gameObject.SetActive(false);

@@ -78,7 +78,7 @@ public class BulletScript : MonoBehaviour {
                 }
             }
 
-            targetDirection = transform.position - targetPos;
+            targetDirection = targetPos - transform.position;
 
             if (Vector3.Distance(targetPos, transform.position) < impactDistanceThresh)
             {
@@ -139,13 +139,14 @@ public class BulletScript : MonoBehaviour {
 
     /// <summary>
     /// An enemy takes impactDamage, then a non-piercing projectile detonates or is destroyed. An
-    /// obstacle always stops it, even when impactPierce is set.
+    /// obstacle, or reaching the target position (no object), always stops it, even when
+    /// impactPierce is set.
     /// </summary>
     private void Impact(GameObject impactObject, Vector3 impactPosition)
     {
 
 
-        if (impactObject.tag.Equals("Enemy"))
+        if (impactObject != null && impactObject.tag.Equals("Enemy"))
         {
             if (impactObject.GetComponent<HealthScript>() != null)
                 impactObject.GetComponent<HealthScript>().ApplyDamage(impactDamage);
@@ -159,7 +160,7 @@ public class BulletScript : MonoBehaviour {
             }
         }
 
-        if (impactObject.tag.Equals("Obstacle"))
+        if (impactObject == null || impactObject.tag.Equals("Obstacle"))
         {
             if (impactDetonate)
                 Detonate(impactDamage, impactDetonateRange);
@@ -169,15 +170,16 @@ public class BulletScript : MonoBehaviour {
     }
 
     /// <summary>
-    /// Damages every Enemy-tagged collider in range. An enemy with several colliders is hit once
-    /// per collider. After a direct hit, that enemy is damaged again here if within range.
+    /// Damages every Enemy-tagged collider in range that has health, as Impact does. An enemy with
+    /// several colliders is hit once per collider. After a direct hit, that enemy is damaged again
+    /// here if within range.
     /// </summary>
     void Detonate(float damage, float range)
     {
         Collider[] hitColliders = Physics.OverlapSphere(transform.position, range);
         foreach (var _object in hitColliders)
         {
-            if (_object.gameObject.tag.Equals("Enemy"))
+            if (_object.gameObject.tag.Equals("Enemy") && _object.gameObject.GetComponent<HealthScript>() != null)
             {
                 //Deal damage
                 _object.gameObject.GetComponent<HealthScript>().ApplyDamage(damage);

@@ -177,9 +177,9 @@ public class EnemyScript : MonoBehaviour
             dirChangeTimer -= Time.deltaTime;
             if (dirChangeTimer <= 0)
             {
-                // The pause branch fires when the roll exceeds pauseProbability, so a higher value
-                // means fewer pauses and more turns.
-                if (Random.Range(0f,1f) > pauseProbability)
+                // The pause branch fires when the roll is under pauseProbability, so a higher value
+                // means more pauses and fewer turns.
+                if (Random.Range(0f,1f) < pauseProbability)
                 {
                     PauseMoving(Random.Range(pauseMin,pauseMax));
                 }
@@ -352,6 +352,8 @@ public class EnemyScript : MonoBehaviour
             {
                 PauseMoving(Random.Range(pauseMin, pauseMax));
             }
+            // A blocked enemy does not step into what blocks it.
+            return;
         }
 
         //Position vectors
@@ -383,9 +385,10 @@ public class EnemyScript : MonoBehaviour
             //Shift origins
             newOrigin = origin;
 
-            // Dividing by rayCount - 1 spaces the rays edge to edge; rayCount must stay above 1 or
-            // this divides by zero.
-            float increment = (widthBound * 2) / (rayCount - 1);
+            // Dividing by rayCount - 1 spaces the rays edge to edge, across the width going up or
+            // down and the height going sideways; rayCount must stay above 1 or this divides by
+            // zero.
+            float increment = ((currentDirection.x == 0 ? widthBound : heightBound) * 2) / (rayCount - 1);
 
             if (currentDirection == Vector3.up)
             {
@@ -407,9 +410,8 @@ public class EnemyScript : MonoBehaviour
             // Rays are cast from a fixed depth so they meet walls regardless of the enemy's own z.
             newOrigin.z = -0.5f;
 
-            // The layer argument is not passed to the raycast, so any collider in reach can stop
-            // the ray first.
-            if (Physics.Raycast(newOrigin, currentDirection, out hit, distance))
+            // Only colliders on the given layers can stop the ray.
+            if (Physics.Raycast(newOrigin, currentDirection, out hit, distance, layer))
             {
                 Debug.DrawRay(newOrigin, currentDirection * distance, Color.blue);
                 if (hit.collider.gameObject.CompareTag("Obstacle") || hit.collider.gameObject.CompareTag("Wall"))

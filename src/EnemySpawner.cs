@@ -84,16 +84,17 @@ public class EnemySpawner : MonoBehaviour
         float[] enemyProb = new float[size];
         float rand = Random.Range(0f, 1f);
         int selected = 0;
+        float shareSoFar = 0;
         for (int i = 0; i < size; i++)
         {
-            // Indexes by loop position i, not by eligible[i]; the returned value is also a
-            // position, used to index enemyTypes.
-            enemyProb[i] = levelDB.GetEnemyProbability(lvl, i) / statProb;
-            // Keeps the last index whose share exceeds the roll; if none does, index 0 is
-            // returned.
-            if (enemyProb[i] > rand)
+            // Reads and returns the eligible id, which indexes enemyTypes.
+            enemyProb[i] = levelDB.GetEnemyProbability(lvl, eligible[i]) / statProb;
+            // The first id whose running share exceeds the roll is chosen; if none does, the last.
+            shareSoFar += enemyProb[i];
+            selected = eligible[i];
+            if (shareSoFar > rand)
             {
-                selected = i;
+                break;
             }
         }
 

@@ -137,7 +137,8 @@ public class GunScript : MonoBehaviour
             //if North or South
             newOrgin = origin;
 
-            float increment = (x * 2) / (breadth - 1);
+            // Up or down the rays spread over x, sideways over y.
+            float increment = ((currentDirection.x == 0 ? x : y) * 2) / (breadth - 1);
 
             if (currentDirection == Vector3.up)
             {
@@ -244,13 +245,13 @@ public class GunScript : MonoBehaviour
             if (range == RangeType.Arc)
             {
                 // Raising shotAmount inside the loop makes an Arc weapon fire at least three
-                // bullets. The spacing still divides by weapon.projectilesPerShot.
+                // bullets, spaced by that raised count.
                 if (shotAmount < 3)
                 {
                     shotAmount = 3;
                 }
 
-                float pointAngle = GetDirectionForArc(i, rangeArcAngle, weapon.projectilesPerShot);
+                float pointAngle = GetDirectionForArc(i, rangeArcAngle, shotAmount);
 
                 // A 90° arc with 3 projectiles uses 30° steps, giving angles of -45°, -15° and
                 // +15°.

@@ -38,14 +38,15 @@ public class LevelGenerator : MonoBehaviour
         builder.CreateLevel(levelDB.GetLevelSize(difficulty));
         lootPositions = builder.GetWalkablePositions();
         for(int i=0; i<lootCrate.Length; i++){
-            // The bound is a float re-evaluated each pass with fresh jitter, so the crate count
-            // varies beyond the ±5% range.
-            for(int j=0; j<levelDB.GetCrateNumber(difficulty, i); j++){
+            // The count is drawn once, so it stays within the ±5% jitter.
+            float crateNumber = levelDB.GetCrateNumber(difficulty, i);
+            for(int j=0; j<crateNumber; j++){
                 DistributeLoot(lootCrate[i]);
             }
         }
 
-        for(int i=0; i<levelDB.GetPowerUpNumber(difficulty); i++){
+        float powerUpNumber = levelDB.GetPowerUpNumber(difficulty);
+        for(int i=0; i<powerUpNumber; i++){
             int powerupIndex = UnityEngine.Random.Range(0, lootPowerup.Length);
             // Power-up slot 1 is replaced by slot 2 for characters without dogTemp; needs at least
             // three power-up prefabs.
@@ -63,6 +64,7 @@ public class LevelGenerator : MonoBehaviour
         // loot.
         int randomPosIndex = UnityEngine.Random.Range(0, lootPositions.Count);
         Vector2 pos = lootPositions[randomPosIndex];
+        lootPositions.Remove(pos);
 
         bool allClear = true;
 
@@ -76,11 +78,10 @@ public class LevelGenerator : MonoBehaviour
             GameObject loot = Instantiate(type, new Vector3(pos.x, pos.y, 0f), Quaternion.identity);
             loot.transform.SetParent(this.transform);
         }else{
-            // Retries at another random tile; the blocked tile is then removed too, so each failed
-            // try shrinks the pool.
+            // Retries at another random tile; the blocked tile is already out of the pool, so each
+            // failed try shrinks it.
             DistributeLoot(type);
         }
-        lootPositions.Remove(pos);
     }
 
     public void SwapTimeForCrates(){

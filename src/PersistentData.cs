@@ -56,6 +56,7 @@ public class PersistentData : MonoBehaviour{
             FileStream file = File.Open(Application.persistentDataPath + "/playerInfo.dat", FileMode.Open);
             StreamReader reader = new StreamReader(file);
             PlayerData data = JsonUtility.FromJson<PlayerData>(reader.ReadToEnd());
+            reader.Close();
             
             run.firstPlay = data.firstPlay;
             run.currentScreen = data.currentScreen;
@@ -75,7 +76,6 @@ public class PersistentData : MonoBehaviour{
             run.upgrades.LoadUpgrades();
             run.currentAmmo = items.GetCharacter(data.characterSelected).currentAmmo;
             run.currentHealth = items.GetCharacter(data.characterSelected).currentHealth;
-            reader.Close();
         }
     }
 

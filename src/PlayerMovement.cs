@@ -121,7 +121,8 @@ public class PlayerMovement : MonoBehaviour
             originMod = origin;
 
             // Spacing between rays; e.g. extents.x 0.5 gives breadth 1 over 2 gaps, so 0.5 apart.
-            float addit = (breadth * 2) / (noChecks - 1);
+            // Going sideways the height is spread instead.
+            float addit = ((currentDirection.x == 0 ? breadth : height) * 2) / (noChecks - 1);
 
             // Rays are only offset for the four exact axis directions; any other direction casts
             // all three from the centre.
@@ -135,8 +136,6 @@ public class PlayerMovement : MonoBehaviour
             }
             if (currentDirection == Vector3.left)
             {
-                // Side offsets reuse the spacing computed from the x extent, so they assume a
-                // square collider.
                 originMod.y = originMod.y - height + addit * i;
             }
             if (currentDirection == Vector3.right)
@@ -145,7 +144,7 @@ public class PlayerMovement : MonoBehaviour
             }
             // Rays are cast from a fixed depth regardless of the object's own z.
             originMod.z = -0.5f;
-            if (Physics.Raycast(originMod, currentDirection, out hit, distance))
+            if (Physics.Raycast(originMod, currentDirection, out hit, distance, layer))
             {
                 // The last matching ray wins; hits on other tags are ignored.
                 if (hit.collider.gameObject.CompareTag("Obstacle") || hit.collider.gameObject.CompareTag("Exit") || hit.collider.gameObject.CompareTag("Wall"))

@@ -41,7 +41,7 @@ public class SelectionScreenScene : MonoBehaviour
             GameObject newObject = Instantiate(objectVisuals[i], slots[i], Quaternion.identity);
             newObject.transform.RotateAround(newObject.transform.position, new Vector3(0, 1, 0), -180);
             newObject.transform.RotateAround(newObject.transform.position, new Vector3(1, 0, 0), -90);
-            objectVisuals[i] = newObject;
+            slotVisuals[i] = newObject;
         }
 
 

@@ -66,6 +66,17 @@ namespace Game.Tests
                 play.Do("wait 0.1");
                 Assert.Equal(character == 2 ? 3 : 0, Bullets);
             }
+            // A one-shot arc weapon still fires three bullets, all inside its arc.
+            var one = Town.Day(2);
+            Play.Run.items.GetWeapon(2).projectilesPerShot = 1;
+            one.Do("click Mode");
+            Town.Clear(Spawn);
+            Vector3 facing = Play.Player.GetComponent<PlayerMovement>().currentDir;
+            Town.Enemy(Ahead(3));
+            one.Do("wait 0.1");
+            BulletScript[] fan = Object.FindObjectsOfType<BulletScript>();
+            Assert.Equal(3, fan.Length);
+            Assert.All(fan, b => Assert.True(Vector3.Angle(b.transform.rotation * Vector3.up, facing) <= 30.5f));
         }
 
         [Fact]
@@ -84,6 +95,20 @@ namespace Game.Tests
             Assert.True(rock != null);
             play.Do("wait 0.2");
             Assert.True(missed == null);
+            // A target projectile flies to its target; one whose target has no collider ends there.
+            HealthScript health = Town.Enemy(new Vector3(9, 6, 0)).GetComponent<HealthScript>();
+            GameObject mark = new GameObject("Mark");
+            mark.transform.position = new Vector3(5, 6, 0);
+            foreach (GameObject target in new[] { health.gameObject, mark })
+            {
+                var aimed = Town.Spawn(Play.Run.items.GetWeapon(0).bulletObject, new Vector3(7, 6, 0)).GetComponent<BulletScript>();
+                aimed.missileType = BulletScript.MissileType.Target;
+                aimed.impactDistanceThresh = 0.6f;
+                aimed.SetUpProjectile(target, false);
+            }
+            play.Do("wait 0.5");
+            Assert.Equal(0, Bullets);
+            Assert.True(health.healthCurrent < health.healthMax);
         }
 
         [Fact]
@@ -132,6 +157,14 @@ namespace Game.Tests
             Assert.True(stuck == null);
             Assert.Equal(GameObject.FindGameObjectsWithTag("Enemy").Length, Town.Manager.enemySpawner.activeEnemiesCurrent);
             Assert.Equal((1.2f, 2.5f), (fast.walk.speed, fast.rage.speed));
+            // A level where only the runner is eligible spawns runners alone.
+            EnemySpawner spawner = Town.Manager.enemySpawner;
+            spawner.levelDB.enemyTypeEligible = new[] { 1 };
+            spawner.currentLevel = 1;
+            int before = spawner.activeEnemies.Count;
+            spawner.Spawn(10);
+            Assert.NotEmpty(spawner.activeEnemies.Skip(before));
+            Assert.All(spawner.activeEnemies.Skip(before), e => Assert.StartsWith("Runner", e.name));
         }
 
         [Fact]
@@ -143,10 +176,11 @@ namespace Game.Tests
             var (wall, side) = GameObject.FindGameObjectsWithTag("Wall").SelectMany(w => sides.Select(d => (w, d)))
                 .First(c => Physics.OverlapBox(c.w.transform.position + c.d * 3.1f, new Vector3(1, 1, 1)).Length == 0);
             EnemyScript enemy = Town.Enemy(wall.transform.position + side * 3.1f);
-            enemy.dirChangeTimer = 10;
+            enemy.dirChangeTimer = 100;
             play.Do("wait 0.1");
             enemy.currentDir = -side;
-            play.Do("wait 3");
+            // Each pause at the wall ends facing it again: the enemy must not creep in.
+            play.Do("wait 12");
             Assert.False(enemy.GetComponent<Collider>().bounds.Intersects(wall.GetComponent<Collider>().bounds));
             Assert.True(enemy.pauseCooldownCurrent > 0);
         }
