@@ -418,7 +418,7 @@ public class AssetBuilder : MonoBehaviour
         int width = sector.width / 4;
         // The shift of 3 sets the wall grid against the tile origin. With a width of 16 the first
         // slot lands at startPos*16 + (1,1).
-        Vector2 worldPos = new Vector2(sector.startPos.x * sector.width, sector.startPos.y * sector.height) - new Vector2((3), (3));
+        Vector2 worldPos = new Vector2(sector.startPos.x * sector.width, sector.startPos.y * sector.height) - new Vector2(3, 3);
         bool[] spawnPos;
         float[] rotations;
         Vector2[] offsets;

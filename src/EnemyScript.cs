@@ -510,7 +510,7 @@ public class EnemyScript : MonoBehaviour
 
     private void Explosion()
     {        
-        GameObject explosion = (GameObject)Instantiate(explosionPrefab, transform.position, Quaternion.identity);
+        GameObject explosion = Instantiate(explosionPrefab, transform.position, Quaternion.identity);
         explosion.GetComponent<VoxelExplosion>().Trigger();
     }
 
@@ -520,7 +520,7 @@ public class EnemyScript : MonoBehaviour
         float rand = Random.Range(0f, 1f);
         if(rand < arrowProb)
         {
-            GameObject item = (GameObject)Instantiate(arrowPref, transform.position, Quaternion.identity);
+            GameObject item = Instantiate(arrowPref, transform.position, Quaternion.identity);
         }
 
     }

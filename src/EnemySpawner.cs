@@ -46,13 +46,13 @@ public class EnemySpawner : MonoBehaviour
             int enemy = SelectEnemyType(currentLevel);
             float hp = levelDB.GetEnemyHealth(currentLevel, enemy);
             float speed = levelDB.GetEnemySpeed(currentLevel, enemy);
-            Vector3 pos = (Vector3)level.builder.GetRandomWalkable();
+            Vector3 pos = level.builder.GetRandomWalkable();
             Vector3 player = GameObject.Find("Player").transform.position;
             // Points within 5 units of the player are skipped without retry, so Spawn(n) can
             // create fewer than n enemies.
             if (Vector3.Distance(pos, player) > 5)
             {
-                GameObject obj = (GameObject)Instantiate(enemyTypes[enemy], pos, Quaternion.identity);
+                GameObject obj = Instantiate(enemyTypes[enemy], pos, Quaternion.identity);
                 obj.GetComponent<EnemyScript>().spawner = this;
                 obj.GetComponent<EnemyScript>().gameManager = this.gameObject;
                 // Level health and speed are added on top of the prefab values, not substituted

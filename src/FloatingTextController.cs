@@ -29,7 +29,7 @@ public class FloatingTextController : MonoBehaviour
         }
 
         newText.transform.SetParent(transform, false);
-        newText.GetComponent<FloatingText>().SetupText(duration, message); ;
+        newText.GetComponent<FloatingText>().SetupText(duration, message);
 
         // Older texts are shifted before the new one joins the list, so only earlier messages move
         // down and the new one keeps its prefab position.

@@ -128,7 +128,7 @@ public class GameManager : MonoBehaviour
     private void SetupCamera(GameObject newPlayer)
     {
         //Member variables
-        GameObject newCamera = (GameObject)Instantiate(cameraPref, new Vector3(0, 0, 0), Quaternion.identity);
+        GameObject newCamera = Instantiate(cameraPref, new Vector3(0, 0, 0), Quaternion.identity);
         Camera oldCamera = Camera.current;
         newCamera.GetComponentInChildren<CameraScript>().player = newPlayer;
         newCamera.GetComponentInChildren<CameraScript>().FocusPlayer(true);
@@ -159,7 +159,7 @@ public class GameManager : MonoBehaviour
         }
 
         //Create player
-        GameObject newPlayer = (GameObject)Instantiate(playerPref, spawn, Quaternion.identity);
+        GameObject newPlayer = Instantiate(playerPref, spawn, Quaternion.identity);
         // Enemies and the spawner find the player by this exact name.
         newPlayer.name = "Player";
         newPlayer.GetComponent<PlayerSetup>().SetupPlayer(run.characterSelected, run.items, run, ui, run.powerUps, this);

@@ -149,19 +149,19 @@ public class ItemDB : MonoBehaviour{
         // These per-character overrides assume at least four characters and at least one upgrade;
         // with fewer, indexing throws.
         upgradeIndex[0,0].menuDescription = "Noel gets stronger, faster and healthier.";
-        upgradeIndex[0,0].selectionVisual = (GetCharacter(0)).selectionVisual;
+        upgradeIndex[0,0].selectionVisual = GetCharacter(0).selectionVisual;
         upgradeIndex[0,0].characterIndex = 0;
 
         upgradeIndex[1,0].menuDescription = "Increased damage, range and faster when escaping.";
-        upgradeIndex[1,0].selectionVisual = (GetCharacter(1)).selectionVisual;
+        upgradeIndex[1,0].selectionVisual = GetCharacter(1).selectionVisual;
         upgradeIndex[1,0].characterIndex = 1;
 
         upgradeIndex[2,0].menuDescription = "Faster when attacking, more damage and wider shot.";
-        upgradeIndex[2,0].selectionVisual = (GetCharacter(2)).selectionVisual;
+        upgradeIndex[2,0].selectionVisual = GetCharacter(2).selectionVisual;
         upgradeIndex[2,0].characterIndex = 2;
 
         upgradeIndex[3,0].menuDescription = "More health, more damage, faster when attacking.";
-        upgradeIndex[3,0].selectionVisual = (GetCharacter(3)).selectionVisual;
+        upgradeIndex[3,0].selectionVisual = GetCharacter(3).selectionVisual;
         upgradeIndex[3,0].characterIndex = 3;
 
     }
@@ -172,7 +172,7 @@ public class ItemDB : MonoBehaviour{
         for(int i=0; i<characterIndex.Length; i++){
             // Looks up by each character's characterIndex id, not array position, so ids
             // 0..Length-1 must each exist or GetCharacter returns null.
-            output[i] = (GetCharacter(i)).unlockCost;
+            output[i] = GetCharacter(i).unlockCost;
         }
         return output;
     }
@@ -180,7 +180,7 @@ public class ItemDB : MonoBehaviour{
     public GameObject[] GetCharacterSelectionObjects(){
         GameObject[] output = new GameObject[characterIndex.Length];
         for(int i=0; i<characterIndex.Length; i++){
-            output[i] = (GetCharacter(i)).selectionVisual;
+            output[i] = GetCharacter(i).selectionVisual;
         }
         return output;
     }
@@ -237,21 +237,21 @@ public class ItemDB : MonoBehaviour{
     public int[] SaveCurrentLevels(){
         int[] current = new int[characterIndex.Length];
         for(int i=0; i<characterIndex.Length; i++){
-            current[i] = (GetCharacter(i)).currentLevel;
+            current[i] = GetCharacter(i).currentLevel;
         }
         return current;
     }
     public float[] SaveCurrentHealth(){
         float[] current = new float[characterIndex.Length];
         for(int i=0; i<characterIndex.Length; i++){
-            current[i] = (GetCharacter(i)).currentHealth;      
+            current[i] = GetCharacter(i).currentHealth;      
         }
         return current;
     }
     public int[] SaveCurrentAmmo(){
         int[] current = new int[characterIndex.Length];
         for(int i=0; i<characterIndex.Length; i++){
-            current[i] = (GetCharacter(i)).currentAmmo;
+            current[i] = GetCharacter(i).currentAmmo;
         }
         return current;
     }
@@ -294,19 +294,19 @@ public class ItemDB : MonoBehaviour{
     /// </summary>
     public void LoadCurrentLevels(int[] levels){
         for(int i=0; i<levels.Length; i++){
-            (GetCharacter(i)).currentLevel = levels[i];
+            GetCharacter(i).currentLevel = levels[i];
         }
     }
     
     public void LoadCurrentAmmo(int[] levels){
         for(int i=0; i<levels.Length; i++){
-            (GetCharacter(i)).currentAmmo = levels[i];
+            GetCharacter(i).currentAmmo = levels[i];
         }
     }
 
     public void LoadCurrentHealth(float[] levels){
         for(int i=0; i<levels.Length; i++){
-            (GetCharacter(i)).currentHealth = levels[i];
+            GetCharacter(i).currentHealth = levels[i];
         }
         // Load calls this after LoadCrates, so the backup holds the saved crate counts.
         CrateBackup();
@@ -417,9 +417,9 @@ public class ItemDB : MonoBehaviour{
 
     public void LoadUpgradeLevels(int[] levels){
         for(int i=0; i<levels.Length; i++){
-            // Integer division already floors; e.g. i=5 with 3 columns gives row 1, column 2. A
+            // Integer division floors; e.g. i=5 with 3 columns gives row 1, column 2. A
             // save longer than the grid throws.
-            int charIndex = (int)Mathf.Floor(i/upgradeIndex.GetLength(1));
+            int charIndex = i / upgradeIndex.GetLength(1);
             int upgIndex = i - (charIndex * upgradeIndex.GetLength(1));
             upgradeIndex[charIndex, upgIndex].currentLevel = levels[i];
         }

@@ -71,7 +71,7 @@ public class PersistentData : MonoBehaviour{
             items.LoadCurrentLevels(data.currentLevels);
             // Uses characterSelected as a position in the saved levels array, while GetCharacter
             // below treats it as an id.
-            run.currentLevel = (data.currentLevels[data.characterSelected]);
+            run.currentLevel = data.currentLevels[data.characterSelected];
 
             run.upgrades.LoadUpgrades();
             run.currentAmmo = items.GetCharacter(data.characterSelected).currentAmmo;

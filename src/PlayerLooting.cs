@@ -77,7 +77,7 @@ public class PlayerLooting : MonoBehaviour
         float extraTime = powerUps.timeBonus;
         gameManager.GetComponent<Daylight>().ExtraTime(extraTime);
         // The floating number starts at the canvas position and moves to the time-to-sunset label.
-        gameManager.run.canvas.GetComponent<FloatingTextController>().CreateNumber("+" + extraTime.ToString(), ((RectTransform)gameManager.run.canvas.GetComponent<RectTransform>()).position, ((RectTransform)gameManager.run.canvas.GetComponentInChildren<GameUI>().timeToSunset.GetComponent<RectTransform>()).position);
+        gameManager.run.canvas.GetComponent<FloatingTextController>().CreateNumber("+" + extraTime.ToString(), gameManager.run.canvas.GetComponent<RectTransform>().position, gameManager.run.canvas.GetComponentInChildren<GameUI>().timeToSunset.GetComponent<RectTransform>().position);
     }
 
     private void PowerUpSpeed() {

@@ -149,7 +149,7 @@ public class SelectionUI : MonoBehaviour
             itemDescription.text = item.menuDescription;
             itemCostUnlock.text = item.unlockCost.ToString();
             // The slider shows progress as a fraction; e.g. level 2 of 4 gives 0.5.
-            upgradeLevel.value = (float)item.currentLevel / (float)item.maxLevel;
+            upgradeLevel.value = (float)item.currentLevel / item.maxLevel;
             if (item.currentLevel < item.maxLevel)
             {
                 // useCost is indexed by current level, so it needs one entry per level below the
