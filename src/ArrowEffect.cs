@@ -23,11 +23,9 @@ public class ArrowEffect : MonoBehaviour {
     /// </summary>
     private float GetSignedAngle(Vector3 a, Vector3 b)
     {
-        Vector3 n = a;
-        Vector3 an = Vector3.Cross(Vector3.forward, n);
-        Vector3 bn = b;
-        float theta = Vector3.Angle(bn, n); // returns unsigned angle between n and v
-        float signedTheta = Mathf.Sign(Vector3.Dot(bn, an)) * theta;
+        Vector3 an = Vector3.Cross(Vector3.forward, a);
+        float theta = Vector3.Angle(b, a); // returns unsigned angle between a and b
+        float signedTheta = Mathf.Sign(Vector3.Dot(b, an)) * theta;
         return signedTheta;
     } 
 }

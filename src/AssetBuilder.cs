@@ -37,7 +37,7 @@ public class AssetBuilder : MonoBehaviour
         // The same centre formula is used as for street tiles, minus one more unit. For 16x16 at
         // (2,3) this gives (39, 55).
         Vector3 pos = new Vector3(sector.startPos.x * sector.width + sector.width / 2 - 1, sector.startPos.y * sector.height + sector.height/2 - 1, 0);
-        GameObject obj = Instantiate(nonSectorPref, pos, Quaternion.identity);
+        Instantiate(nonSectorPref, pos, Quaternion.identity);
     }
     
     // Creates the exit on a random wall segment

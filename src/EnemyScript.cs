@@ -468,15 +468,13 @@ public class EnemyScript : MonoBehaviour
 
     float GetSignedAngle(Vector3 a, Vector3 b)
     {
-        Vector3 Current = a;
         //Local left
-        Vector3 left = Vector3.Cross(Vector3.forward, Current);
-        Vector3 target = b;
+        Vector3 left = Vector3.Cross(Vector3.forward, a);
 
         //Unsigned angle
-        float angle = Vector3.Angle(target, Current);
+        float angle = Vector3.Angle(b, a);
         //Sign 1 positive -1 negative
-        float sign = Mathf.Sign(Vector3.Dot(target, left));
+        float sign = Mathf.Sign(Vector3.Dot(b, left));
 
         float signedAngle = sign * angle;
         // For a reversal, Vector3.Angle already reports 180.
@@ -520,7 +518,7 @@ public class EnemyScript : MonoBehaviour
         float rand = Random.Range(0f, 1f);
         if(rand < arrowProb)
         {
-            GameObject item = Instantiate(arrowPref, transform.position, Quaternion.identity);
+            Instantiate(arrowPref, transform.position, Quaternion.identity);
         }
 
     }

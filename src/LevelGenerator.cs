@@ -56,7 +56,7 @@ public class LevelGenerator : MonoBehaviour
             DistributeLoot(lootPowerup[powerupIndex]);
         }
 
-        GameObject compass = Instantiate(compassPref, new Vector3(7, 5, 0), Quaternion.identity);
+        Instantiate(compassPref, new Vector3(7, 5, 0), Quaternion.identity);
     }
 
     void DistributeLoot(GameObject type){

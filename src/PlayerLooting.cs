@@ -101,6 +101,6 @@ public class PlayerLooting : MonoBehaviour
     }
 
     private void PowerUpCompass() {
-        GameObject arrow = Instantiate(arrowPref, transform.position, Quaternion.identity);
+        Instantiate(arrowPref, transform.position, Quaternion.identity);
     }
 }

@@ -221,17 +221,14 @@ public class PlayerMovement : MonoBehaviour
 
     float GetSignedAngle(Vector3 a, Vector3 b)
     {
-        Vector3 origin = a;
-        Vector3 vectorCross = Vector3.Cross(Vector3.forward, origin);
+        Vector3 vectorCross = Vector3.Cross(Vector3.forward, a);
 
-        Vector3 secondVec = b;
-
-        float angle = Vector3.Angle(secondVec, origin);
+        float angle = Vector3.Angle(b, a);
 
 
         // The sign comes from the side of the perpendicular of a that b lies on, making the angle
         // signed about the z axis.
-        float sign = Mathf.Sign(Vector3.Dot(secondVec, vectorCross));
+        float sign = Mathf.Sign(Vector3.Dot(b, vectorCross));
 
         float signedAngle = sign * angle;
 

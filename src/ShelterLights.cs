@@ -14,11 +14,10 @@ public class ShelterLights : MonoBehaviour
     }
 
     private void Pulsate(GameObject spot, float distance, float speed) {
-        float x = 0f;
         // Gives an angle swinging from distance/2 to -distance/2, +2 to -2 degrees per frame for
         // distance 4.
-        x = (distance / 2) - Mathf.PingPong(Time.time * speed, distance);
-        spot.transform.RotateAround(spotOne.transform.position, Vector3.up, x);
+        float angle = (distance / 2) - Mathf.PingPong(Time.time * speed, distance);
+        spot.transform.RotateAround(spotOne.transform.position, Vector3.up, angle);
     }
 
 }
