@@ -140,8 +140,8 @@ public class AssetBuilder : MonoBehaviour
         }
         // Placement uses physics overlap only. The Tile data is not marked as blocked, so
         // GetRandomWalkable can still return these positions.
-        int pos2 = Random.Range(0, largeObstacles.Length);
-        GameObject obj = Instantiate(largeObstacles[pos2], pos, Quaternion.identity);
+        int prefabIndex = Random.Range(0, largeObstacles.Length);
+        GameObject obj = Instantiate(largeObstacles[prefabIndex], pos, Quaternion.identity);
         if (!vertical)
         {
             obj.transform.RotateAround(obj.transform.position, new Vector3(0, 0, 1), 90);
@@ -189,14 +189,14 @@ public class AssetBuilder : MonoBehaviour
             }
             if (walkables.Count > 0)
             {
-                int posi = Random.Range(0, walkables.Count);
-                if (InstantiateObstacle(walkables[posi], obstacleAssets) != null)
+                int index = Random.Range(0, walkables.Count);
+                if (InstantiateObstacle(walkables[index], obstacleAssets) != null)
                 {
                     // Only successful placements take a tile out of the walkable list, so a
                     // rejected tile can be drawn again.
-                    walkables[posi].walkable = false;
-                    walkables[posi].obstacle = true;
-                    walkables.Remove(walkables[posi]);
+                    walkables[index].walkable = false;
+                    walkables[index].obstacle = true;
+                    walkables.Remove(walkables[index]);
                     placed++;
                 }
             }

@@ -175,12 +175,12 @@ public class BulletScript : MonoBehaviour {
     void Detonate(float damage, float range)
     {
         Collider[] hitColliders = Physics.OverlapSphere(transform.position, range);
-        foreach (var _object in hitColliders)
+        foreach (var col in hitColliders)
         {
-            if (_object.gameObject.tag.Equals("Enemy") && _object.gameObject.GetComponent<HealthScript>() != null)
+            if (col.gameObject.tag.Equals("Enemy") && col.gameObject.GetComponent<HealthScript>() != null)
             {
                 //Deal damage
-                _object.gameObject.GetComponent<HealthScript>().ApplyDamage(damage);
+                col.gameObject.GetComponent<HealthScript>().ApplyDamage(damage);
             }
         }
         // The projectile is removed after dealing damage, whatever it hit.

@@ -83,13 +83,13 @@ public class Daylight : MonoBehaviour
         isNight = true;
         flashlight.SetActive(true);
 
-        GameObject[] gameObjectsWithSomeTag = GameObject.FindGameObjectsWithTag("Enemy");
+        GameObject[] enemies = GameObject.FindGameObjectsWithTag("Enemy");
 
-        foreach (GameObject currentGameObject in gameObjectsWithSomeTag)
+        foreach (GameObject enemy in enemies)
         {
-            if (currentGameObject.GetComponent<EnemyScript>() != null)
+            if (enemy.GetComponent<EnemyScript>() != null)
             {
-                currentGameObject.GetComponent<EnemyScript>().SetNightBehaviour();
+                enemy.GetComponent<EnemyScript>().SetNightBehaviour();
             }
         }
 

@@ -63,11 +63,11 @@ public class EnemyModes : MonoBehaviour {
     void GetDetected()
     {
         Collider[] hitColliders = Physics.OverlapSphere(transform.position, currentMode.detectionRange);
-        foreach (var _object in hitColliders)
+        foreach (var col in hitColliders)
         {
-            if (_object.gameObject.tag.Equals("Enemy"))
+            if (col.gameObject.tag.Equals("Enemy"))
             {
-                _object.gameObject.GetComponent<EnemyAI>().Enrage(false);
+                col.gameObject.GetComponent<EnemyAI>().Enrage(false);
             }
         }
     }

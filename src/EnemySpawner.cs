@@ -75,10 +75,10 @@ public class EnemySpawner : MonoBehaviour
         int[] eligible = levelDB.GetEligibleEnemies(lvl).ToArray();
         int size = eligible.Length;
 
-        float statProb = 0;
+        float probabilitySum = 0;
         foreach(int e in eligible)
         {
-            statProb += levelDB.GetEnemyProbability(lvl, e);
+            probabilitySum += levelDB.GetEnemyProbability(lvl, e);
         }
 
         float[] enemyProb = new float[size];
@@ -88,7 +88,7 @@ public class EnemySpawner : MonoBehaviour
         for (int i = 0; i < size; i++)
         {
             // Reads and returns the eligible id, which indexes enemyTypes.
-            enemyProb[i] = levelDB.GetEnemyProbability(lvl, eligible[i]) / statProb;
+            enemyProb[i] = levelDB.GetEnemyProbability(lvl, eligible[i]) / probabilitySum;
             // The first id whose running share exceeds the roll is chosen; if none does, the last.
             shareSoFar += enemyProb[i];
             selected = eligible[i];

@@ -49,16 +49,16 @@ public class FloatingTextController : MonoBehaviour
 
     private void AddRow()
     {
-        foreach (GameObject textALL in activeTexts)
+        foreach (GameObject text in activeTexts)
         {
             // Destroyed texts stay in the list after ResetAll; Unity's null comparison lets this
             // loop skip them.
-            if (textALL != null)
+            if (text != null)
             {
-                Vector3 pos = textALL.transform.position;
+                Vector3 pos = text.transform.position;
                 // Each new message pushes every earlier one down by 20 units.
                 pos.y -= 20;
-                textALL.transform.position = pos;
+                text.transform.position = pos;
             }
             
         }
@@ -66,9 +66,9 @@ public class FloatingTextController : MonoBehaviour
 
     public void ResetAll()
     {
-         foreach (GameObject textALL in activeTexts)
+         foreach (GameObject text in activeTexts)
         {
-            Destroy(textALL);
+            Destroy(text);
         }
     }
 

@@ -127,43 +127,43 @@ public class GunScript : MonoBehaviour
         float x = bounds.bounds.extents.x * breadthMultiplier;
         float y = bounds.bounds.extents.y * breadthMultiplier;
 
-        Vector3 newOrgin = origin;
+        Vector3 newOrigin = origin;
 
-        int breadth = 3;
+        int rayCount = 3;
 
-        for (int i = 0; i < breadth; i++)
+        for (int i = 0; i < rayCount; i++)
         {
 
             //if North or South
-            newOrgin = origin;
+            newOrigin = origin;
 
             // Up or down the rays spread over x, sideways over y.
-            float increment = ((currentDirection.x == 0 ? x : y) * 2) / (breadth - 1);
+            float increment = ((currentDirection.x == 0 ? x : y) * 2) / (rayCount - 1);
 
             if (currentDirection == Vector3.up)
             {
                 
-                newOrgin.x = newOrgin.x - x + (increment * i);
+                newOrigin.x = newOrigin.x - x + (increment * i);
             }
 
             if (currentDirection == Vector3.down)
             {
-                newOrgin.x = newOrgin.x + x - (increment * i);
+                newOrigin.x = newOrigin.x + x - (increment * i);
             }
 
             //if East or West
             if (currentDirection == Vector3.left)
             {
-                newOrgin.y = newOrgin.y - y + (increment * i);
+                newOrigin.y = newOrigin.y - y + (increment * i);
             }
 
             if (currentDirection == Vector3.right)
             {
-                newOrgin.y = newOrgin.y + y - (increment * i);
+                newOrigin.y = newOrigin.y + y - (increment * i);
             }
 
             // No layer mask here, so a non-enemy collider in front blocks that lane.
-            if (Physics.Raycast(newOrgin, currentDirection, out hit, shootRange))
+            if (Physics.Raycast(newOrigin, currentDirection, out hit, shootRange))
             {
                 if (hit.collider.gameObject.CompareTag("Enemy"))
                 {
@@ -171,7 +171,7 @@ public class GunScript : MonoBehaviour
                 }
             }
 
-            Debug.DrawRay(newOrgin, currentDirection * shootRange, Color.blue);
+            Debug.DrawRay(newOrigin, currentDirection * shootRange, Color.blue);
 
         }
 

@@ -298,15 +298,15 @@ public class ItemDB : MonoBehaviour{
         }
     }
     
-    public void LoadCurrentAmmo(int[] levels){
-        for(int i=0; i<levels.Length; i++){
-            GetCharacter(i).currentAmmo = levels[i];
+    public void LoadCurrentAmmo(int[] ammo){
+        for(int i=0; i<ammo.Length; i++){
+            GetCharacter(i).currentAmmo = ammo[i];
         }
     }
 
-    public void LoadCurrentHealth(float[] levels){
-        for(int i=0; i<levels.Length; i++){
-            GetCharacter(i).currentHealth = levels[i];
+    public void LoadCurrentHealth(float[] health){
+        for(int i=0; i<health.Length; i++){
+            GetCharacter(i).currentHealth = health[i];
         }
         // Load calls this after LoadCrates, so the backup holds the saved crate counts.
         CrateBackup();

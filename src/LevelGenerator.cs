@@ -92,8 +92,8 @@ public class LevelGenerator : MonoBehaviour
                 Vector3 pos = loot.transform.position;
                 Destroy(loot);
                 // Each Time power-up becomes a crate of size 1 at the same position.
-                GameObject loot2 = Instantiate(lootCrate[1], pos, Quaternion.identity);
-                loot2.transform.SetParent(this.transform);
+                GameObject crate = Instantiate(lootCrate[1], pos, Quaternion.identity);
+                crate.transform.SetParent(this.transform);
             }
             
         }

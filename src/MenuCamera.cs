@@ -21,9 +21,9 @@ public class MenuCamera : MonoBehaviour
         }
     }
 
-    public void MoveToPosition(Vector3 position, float time)
+    public void MoveToPosition(Vector3 position, float moveSpeed)
     {
-        speed = time;
+        speed = moveSpeed;
         targetPos = position;
     }
 }

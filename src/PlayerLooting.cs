@@ -31,9 +31,9 @@ public class PlayerLooting : MonoBehaviour
             Loot loot = col.gameObject.GetComponentInParent<Loot>();
             if(loot.lootType == Loot.LootType.Crate) {
                 items.AddCrate(loot.crateSize);
-                float temp = Random.Range(0f, 1f);
+                float coin = Random.Range(0f, 1f);
                 // Chooses between the two crate sounds with even odds.
-                if(temp > 0.5f) {
+                if(coin > 0.5f) {
                     GetComponent<SoundScript>().PlayAudioClip("crate1", "sounds");
                 } else {
                     GetComponent<SoundScript>().PlayAudioClip("crate2", "sounds");

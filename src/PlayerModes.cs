@@ -61,16 +61,16 @@ public class PlayerModes : MonoBehaviour
         // the player remains in range.
         Collider[] hits = Physics.OverlapSphere(transform.position, currentMode.detectionRange * detectionModifier);
 
-        foreach (Collider column in hits)
+        foreach (Collider col in hits)
         {
             // Any collider tagged "Enemy" is assumed to carry an EnemyScript.
-            if (column.gameObject != gameObject && column.gameObject.CompareTag("Enemy"))
+            if (col.gameObject != gameObject && col.gameObject.CompareTag("Enemy"))
             {
-                column.gameObject.GetComponent<EnemyScript>().Enrage(true);
+                col.gameObject.GetComponent<EnemyScript>().Enrage(true);
 
                 if (dog != null)
                 {
-                    dog.AddTarget(column.gameObject);
+                    dog.AddTarget(col.gameObject);
                 }
             }
         }

@@ -98,8 +98,8 @@ public class PlayerMovement : MonoBehaviour
 
         // The step is applied even after a wall reversal, so this frame's move goes in the new
         // direction.
-        Vector3 lastpos = transform.position + currentDir * speed * Time.deltaTime * speedModifier;
-        currentPos = lastpos;
+        Vector3 newPos = transform.position + currentDir * speed * Time.deltaTime * speedModifier;
+        currentPos = newPos;
         transform.position = currentPos;
     }
 
@@ -114,33 +114,33 @@ public class PlayerMovement : MonoBehaviour
         Vector3 originMod = origin;
 
         // Three parallel rays span the collider's width: left edge, centre and right edge.
-        int noChecks = 3;
+        int rayCount = 3;
 
-        for (int i = 0; i < noChecks; i++)
+        for (int i = 0; i < rayCount; i++)
         {
             originMod = origin;
 
             // Spacing between rays; e.g. extents.x 0.5 gives breadth 1 over 2 gaps, so 0.5 apart.
             // Going sideways the height is spread instead.
-            float addit = ((currentDirection.x == 0 ? breadth : height) * 2) / (noChecks - 1);
+            float increment = ((currentDirection.x == 0 ? breadth : height) * 2) / (rayCount - 1);
 
             // Rays are only offset for the four exact axis directions; any other direction casts
             // all three from the centre.
             if (currentDirection == Vector3.up)
             {
-                originMod.x = originMod.x - breadth + addit * i;
+                originMod.x = originMod.x - breadth + increment * i;
             }
             if (currentDirection == Vector3.down)
             {
-                originMod.x = originMod.x + breadth - addit * i;
+                originMod.x = originMod.x + breadth - increment * i;
             }
             if (currentDirection == Vector3.left)
             {
-                originMod.y = originMod.y - height + addit * i;
+                originMod.y = originMod.y - height + increment * i;
             }
             if (currentDirection == Vector3.right)
             {
-                originMod.y = originMod.y + height - addit * i;
+                originMod.y = originMod.y + height - increment * i;
             }
             // Rays are cast from a fixed depth regardless of the object's own z.
             originMod.z = -0.5f;

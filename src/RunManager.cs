@@ -145,9 +145,9 @@ public class RunManager : MonoBehaviour
 
 
         // Every live SoundScript re-reads the volume so the change applies immediately.
-        SoundScript[] whole = FindObjectsOfType <SoundScript>();
+        SoundScript[] soundScripts = FindObjectsOfType<SoundScript>();
 
-        foreach (SoundScript item in whole)
+        foreach (SoundScript item in soundScripts)
         {
             item.AdjustVolume();
         }

@@ -73,7 +73,7 @@ public class SelectionScreenManager : MonoBehaviour
 
         // This array is replaced in each branch below; only its length from slotTotal is used if
         // no branch matches.
-        GameObject[] mimicObjects = new GameObject[slotTotal];
+        GameObject[] selectionObjects = new GameObject[slotTotal];
 
 
 
@@ -85,7 +85,7 @@ public class SelectionScreenManager : MonoBehaviour
             costToUnlock = _items.GetCharacterCosts();
             slotCurrent = _run.characterSelected;
             allItems = _items.GetCharacterSelectionObjects();
-            mimicObjects = items.GetCharacterSelectionObjects();
+            selectionObjects = items.GetCharacterSelectionObjects();
         }
         if (_shopType == "Loot")
         {
@@ -95,7 +95,7 @@ public class SelectionScreenManager : MonoBehaviour
             costToUse = _items.GetLootAmount();
             slotCurrent = 0;
             allItems = _items.GetLootSelectionObjects();
-            mimicObjects = items.GetLootSelectionObjects();
+            selectionObjects = items.GetLootSelectionObjects();
         }
         else if(_shopType == "Upgrade")
         {
@@ -108,12 +108,12 @@ public class SelectionScreenManager : MonoBehaviour
             costToUse = _items.GetUpgradeUseCosts(run.characterSelected);
             slotCurrent = 0;
             allItems = _items.GetUpgradeSelectionObjects(run.characterSelected);
-            mimicObjects = _items.GetUpgradeSelectionObjects(run.characterSelected);
+            selectionObjects = _items.GetUpgradeSelectionObjects(run.characterSelected);
             levelMax = _items.GetUpgradeMaxLevels(run.characterSelected);
             levelCurrent = _items.GetUpgradeCurrentLevels(run.characterSelected);
         }
         ui.SetupSelectionUI(_items, slotCurrent, shopType);
-        sceneManager.SetupSelection(slotTotal, unlockedStatus, slotCurrent, mimicObjects);
+        sceneManager.SetupSelection(slotTotal, unlockedStatus, slotCurrent, selectionObjects);
         ui.AdjustInfoToSlot(slotCurrent);
     }
 

@@ -45,18 +45,19 @@ public class SelectionScreenScene : MonoBehaviour
         }
 
 
-        // The first move uses a long time so the camera glides to the starting slot.
+        // The first move steps up to 10 units a frame, so the camera reaches a nearby starting slot
+        // at once.
         MoveToSlot(startPosition, 10f);
     }
 
 
 
 
-    public void MoveToSlot(int slot, float time)
+    public void MoveToSlot(int slot, float moveSpeed)
     {
         slotCurrent = slot;
         // The camera sits one unit above the slot and camOffsetZ in front of it.
-        cam.GetComponent<MenuCamera>().MoveToPosition(new Vector3(slots[slot].x, slots[slot].y+1, -camOffsetZ), time);
+        cam.GetComponent<MenuCamera>().MoveToPosition(new Vector3(slots[slot].x, slots[slot].y+1, -camOffsetZ), moveSpeed);
     }
 
 

@@ -84,8 +84,8 @@ public class SelectionUI : MonoBehaviour
             current--;
         }
 
-        // Move time scales with slots crossed, so wrapping across all slots takes longer; e.g. 5
-        // slots wrapping 0 to 4 takes four times animationTime.
+        // The camera's step per frame scales with the slots crossed, so a wrap takes about as long
+        // as a one-slot move; e.g. 5 slots wrapping 0 to 4 step four times animationTime a frame.
         float counter = Mathf.Abs(scene.slotCurrent - current);
 
         

@@ -20,10 +20,10 @@ public class UpgradeScript : MonoBehaviour
 
 	public void LoadUpgrades ()
 	{
-		int length0 = run.items.upgradeIndex.GetLength(0);
-		int length1 = run.items.upgradeIndex.GetLength(1);
-		for (int i = 0; i < length0; i++) {
-			for (int j = 0; j < length1; j++) {
+		int characterCount = run.items.upgradeIndex.GetLength(0);
+		int upgradeCount = run.items.upgradeIndex.GetLength(1);
+		for (int i = 0; i < characterCount; i++) {
+			for (int j = 0; j < upgradeCount; j++) {
 				// An upgrade at level 3 runs ExecuteUpgrade three times; level 0 runs nothing.
 				for (int k = 0; k < run.items.upgradeIndex[i, j].currentLevel; k++) {
 					// The outer index i is passed as the character, so row i of upgradeIndex must
