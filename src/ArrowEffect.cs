@@ -14,7 +14,7 @@ public class ArrowEffect : MonoBehaviour {
         Vector3 fromVector = Vector3.up;   // 2D vector pointing straight up
         Vector3 toVector = shelterPos - this.transform.position;     // 2D vector from A to B
         float angle = GetSignedAngle(fromVector, toVector);
-        this.transform.RotateAround(this.transform.position, new Vector3(0, 0, 1), angle);
+        this.transform.RotateAround(this.transform.position, Vector3.forward, angle);
     }
 
     /// <summary>

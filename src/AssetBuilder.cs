@@ -144,7 +144,7 @@ public class AssetBuilder : MonoBehaviour
         GameObject obj = Instantiate(largeObstacles[prefabIndex], pos, Quaternion.identity);
         if (!vertical)
         {
-            obj.transform.RotateAround(obj.transform.position, new Vector3(0, 0, 1), 90);
+            obj.transform.RotateAround(obj.transform.position, Vector3.forward, 90);
         }
         if (!centered)
         {
@@ -152,11 +152,11 @@ public class AssetBuilder : MonoBehaviour
             {
                 // An off-centre piece is tipped 90 degrees about an in-plane axis and moved 0.6
                 // toward negative z.
-                obj.transform.RotateAround(obj.transform.position, new Vector3(1, 0, 0), 90);
+                obj.transform.RotateAround(obj.transform.position, Vector3.right, 90);
             }
             else
             {
-                obj.transform.RotateAround(obj.transform.position, new Vector3(0, 1, 0), 90);
+                obj.transform.RotateAround(obj.transform.position, Vector3.up, 90);
             }
             Vector3 newPos = pos;
             newPos.z -= 0.6f;
@@ -224,7 +224,7 @@ public class AssetBuilder : MonoBehaviour
             GameObject prefab = prefs[Random.Range(0, prefs.Length)];
             instance = Instantiate(prefab, tmpPos, Quaternion.identity);
             // The int Range upper bound is exclusive, so the angle falls in -179..178.
-            instance.transform.RotateAround(tmpPos, new Vector3(0, 0, 1), Random.Range(-179, 179));
+            instance.transform.RotateAround(tmpPos, Vector3.forward, Random.Range(-179, 179));
         }
         return instance;
     }
@@ -400,13 +400,13 @@ public class AssetBuilder : MonoBehaviour
         GameObject mid = Instantiate(centerPref, sectorMid, Quaternion.identity);
         // The centre piece is turned by the negative of xOffset. The edge pieces below are turned
         // by their rotation plus 90, so the two sets of angles are on different bases.
-        mid.transform.RotateAround(mid.transform.position, new Vector3(0, 0, 1), -xOffset);
+        mid.transform.RotateAround(mid.transform.position, Vector3.forward, -xOffset);
         for (int i = 0; i < rotations.Length; i++)
         {
             translations[i].x -= 0.5f;
             translations[i].y -= 0.5f;
             GameObject obj = Instantiate(edgePref, translations[i], Quaternion.identity);
-            obj.transform.RotateAround(obj.transform.position, new Vector3(0, 0, 1), rotations[i] + 90);
+            obj.transform.RotateAround(obj.transform.position, Vector3.forward, rotations[i] + 90);
         }
     }
 
@@ -489,12 +489,12 @@ public class AssetBuilder : MonoBehaviour
                 GameObject prefab = prefs[Random.Range(0, prefs.Length)];
                 Vector3 tmpPos = new Vector3(offsets[i].x, offsets[i].y, 0);
                 GameObject instance = Instantiate(prefab, tmpPos, Quaternion.identity);
-                instance.transform.RotateAround(instance.transform.position, new Vector3(0, 0, 1), -rotations[i]);
+                instance.transform.RotateAround(instance.transform.position, Vector3.forward, -rotations[i]);
 
                 // Only middle wall slots can become the exit. They must lie outside the start
                 // sector and more than 30 units from the origin, which keeps the shelter away from
                 // the spawn area.
-                if (i != 0 && i != 3 && i != 8 && i != 11 && sector.startPos != new Vector2(0, 0) && Vector3.Distance(instance.transform.position, new Vector3(0,0,0)) > 30)
+                if (i != 0 && i != 3 && i != 8 && i != 11 && sector.startPos != Vector2.zero && Vector3.Distance(instance.transform.position, Vector3.zero) > 30)
                 {
                     exitSegments.Add(instance);
                 }

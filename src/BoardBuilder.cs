@@ -31,7 +31,7 @@ public class BoardBuilder: MonoBehaviour
     public void CreateLevel(int minSectors)
     {
         // Path creation
-        List<Vector2> path = pathBuilder.CreatePath(minSectors, new Vector2(0, 0), curveMin, curveMax, maxForkLength, forkIterations, forksPerIteration, countTillCurve);
+        List<Vector2> path = pathBuilder.CreatePath(minSectors, Vector2.zero, curveMin, curveMax, maxForkLength, forkIterations, forksPerIteration, countTillCurve);
         // Sector list creation
         sectorList = BuildSectors(minSectors, path);
         // Tile creation

@@ -29,7 +29,7 @@ public class BulletScript : MonoBehaviour {
     void Awake () {
         projectileObject = gameObject;
         // Facing starts at +y, so later rotations are measured from an upward-facing prefab.
-        currentDir = new Vector3(0, 1, 0);
+        currentDir = Vector3.up;
     }
 	
 	void Update () {
@@ -105,7 +105,7 @@ public class BulletScript : MonoBehaviour {
         {
 
             float angle = GetSignedAngle(currentDir, targetDirection);
-            transform.RotateAround(transform.position, new Vector3(0, 0, 1), angle);
+            transform.RotateAround(transform.position, Vector3.forward, angle);
             currentDir = targetDirection;
         } 
     }

@@ -117,7 +117,7 @@ public class Daylight : MonoBehaviour
 
             sun.intensity -= 0.05f;
 
-            ambient.transform.RotateAround(this.transform.position, new Vector3(0, 1, 0), -1);
+            ambient.transform.RotateAround(this.transform.position, Vector3.up, -1);
             yield return new WaitForSeconds(0.05f);
         }
         SetNight();

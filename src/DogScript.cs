@@ -110,7 +110,7 @@ public class DogScript : MonoBehaviour {
         // units per frame.
         transform.position = Vector3.MoveTowards(transform.position, targetPos, speedToUse * Time.deltaTime);
         float angle = GetSignedAngle(currentDir, dirToGo);
-        transform.RotateAround(transform.position, new Vector3(0, 0, 1), angle);
+        transform.RotateAround(transform.position, Vector3.forward, angle);
 
         currentDir = dirToGo;
         anim.SetTrigger("Attack");
@@ -126,7 +126,7 @@ public class DogScript : MonoBehaviour {
 
         transform.position = Vector3.MoveTowards(transform.position, targetPos, speedToUse * Time.deltaTime);
         float angle = GetSignedAngle(currentDir, dirToGo);
-        transform.RotateAround(transform.position, new Vector3(0, 0, 1), angle);
+        transform.RotateAround(transform.position, Vector3.forward, angle);
 
         currentDir = dirToGo;
     }

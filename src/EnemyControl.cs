@@ -84,22 +84,22 @@ public class EnemyControl : MonoBehaviour {
         {
             if (_deltaX >= 0)
             {
-                dirToGo = new Vector3(1,0,0);
+                dirToGo = Vector3.right;
             }
             else
             {
-                dirToGo = new Vector3(-1, 0, 0);
+                dirToGo = Vector3.left;
             }
         }
         else if(Mathf.Abs(_deltaX) < Mathf.Abs(_deltaY))
         {
             if (_deltaY >= 0)
             {
-                dirToGo = new Vector3(0, 1, 0);
+                dirToGo = Vector3.up;
             }
             else
             {
-                dirToGo = new Vector3(0, -1, 0);
+                dirToGo = Vector3.down;
             }
         }
 

@@ -128,7 +128,7 @@ public class EnemyScript : MonoBehaviour
     private void DestroyIfSpawnedInObject()
     {
         // Half-extents of 1 give a 2x2x2 box around the spawn point.
-        Collider[] hitColliders = Physics.OverlapBox(transform.position, new Vector3(1, 1, 1));
+        Collider[] hitColliders = Physics.OverlapBox(transform.position, Vector3.one);
         foreach (Collider collider in hitColliders)
         {
             if (collider.gameObject.CompareTag("Obstacle") || collider.gameObject.CompareTag("Exit") || collider.gameObject.CompareTag("Wall"))
@@ -318,15 +318,15 @@ public class EnemyScript : MonoBehaviour
         Vector3 v = Vector3.zero;
         if (Mathf.Abs(xT) > Mathf.Abs(yT)) {
             if (xT >= 0) {
-                v = new Vector3(1, 0, 0);
+                v = Vector3.right;
             } else {
-                v = new Vector3(-1, 0, 0);
+                v = Vector3.left;
             }
         } else if (Mathf.Abs(xT) < Mathf.Abs(yT)) {
             if (yT >= 0) {
-                v = new Vector3(0, 1, 0);
+                v = Vector3.up;
             } else {
-                v = new Vector3(0, -1, 0);
+                v = Vector3.down;
             }
         }
         return v;
@@ -462,7 +462,7 @@ public class EnemyScript : MonoBehaviour
         {
             // Rotation only when the new direction was taken, keeping the sprite aligned with
             // currentDir.
-            transform.RotateAround(transform.position, new Vector3(0, 0, 1), angle);
+            transform.RotateAround(transform.position, Vector3.forward, angle);
         }
     }
 

@@ -128,7 +128,7 @@ public class GameManager : MonoBehaviour
     private void SetupCamera(GameObject newPlayer)
     {
         //Member variables
-        GameObject newCamera = Instantiate(cameraPref, new Vector3(0, 0, 0), Quaternion.identity);
+        GameObject newCamera = Instantiate(cameraPref, Vector3.zero, Quaternion.identity);
         Camera oldCamera = Camera.current;
         newCamera.GetComponentInChildren<CameraScript>().player = newPlayer;
         newCamera.GetComponentInChildren<CameraScript>().FocusPlayer(true);

@@ -12,7 +12,7 @@ public class PathBuilder : MonoBehaviour
     /// already on it.
     /// </summary>
     public List<Vector2> CreatePath(int minSectors, Vector2 startPosition, int curveMin, int curveMax, int forkLengthMax, int forkIterations, int forksPerIteration, int countTillCurve){
-        List<Vector2> path = GetPathVectors(new Vector2(0,0), minSectors, curveMin, curveMax, countTillCurve);
+        List<Vector2> path = GetPathVectors(Vector2.zero, minSectors, curveMin, curveMax, countTillCurve);
 
         for(int i=0; i<forkIterations; i++){
            

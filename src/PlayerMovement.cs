@@ -31,7 +31,7 @@ public class PlayerMovement : MonoBehaviour
         canMove = true;
         mode = GetComponent<PlayerModes>();
         modeEnemy = GetComponent<EnemyModes>();
-        currentDir = new Vector3(0f, 1f, 0f);
+        currentDir = Vector3.up;
     }
 
     // Update is called once per frame
@@ -196,7 +196,7 @@ public class PlayerMovement : MonoBehaviour
             }
             else
             {
-                transform.RotateAround(transform.position, new Vector3(0f, 0f, 1f), angle);
+                transform.RotateAround(transform.position, Vector3.forward, angle);
             }
 
         }
@@ -212,7 +212,7 @@ public class PlayerMovement : MonoBehaviour
         float increment = 5f;
         while (result > 0f)
         {
-            transform.RotateAround(transform.position, new Vector3(0f, 0f, 1f), angle / increment);
+            transform.RotateAround(transform.position, Vector3.forward, angle / increment);
             result -= Mathf.Abs(angle / increment);
             yield return new WaitForEndOfFrame();
         }

@@ -39,8 +39,8 @@ public class SelectionScreenScene : MonoBehaviour
             //instantiate the character stage models
             
             GameObject newObject = Instantiate(objectVisuals[i], slots[i], Quaternion.identity);
-            newObject.transform.RotateAround(newObject.transform.position, new Vector3(0, 1, 0), -180);
-            newObject.transform.RotateAround(newObject.transform.position, new Vector3(1, 0, 0), -90);
+            newObject.transform.RotateAround(newObject.transform.position, Vector3.up, -180);
+            newObject.transform.RotateAround(newObject.transform.position, Vector3.right, -90);
             slotVisuals[i] = newObject;
         }
 
