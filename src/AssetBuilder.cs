@@ -236,7 +236,7 @@ public class AssetBuilder : MonoBehaviour
         float[] rotations;
         // Half the sector size lands on a tile corner, so subtracting 0.5 moves to the centre of a
         // tile. With 16x16 sectors and startPos (1,0) the result is (23.5, 7.5).
-        Vector2 sectorMid = new Vector3((sector.startPos.x * sector.width + sector.width / 2) - 0.5f, (sector.startPos.y * sector.height + sector.height / 2) - 0.5f); //Minus 0.5 f because of Quad Pivot
+        Vector2 sectorMid = new Vector2((sector.startPos.x * sector.width + sector.width / 2) - 0.5f, (sector.startPos.y * sector.height + sector.height / 2) - 0.5f); //Minus 0.5 f because of Quad Pivot
         Vector2[] translations;
         GameObject centerPref = null;
         GameObject edgePref = prefs[0];
